@@ -91,7 +91,7 @@ namespace TelroVel.Tests
         [InlineData(EnumChannelDefine.None, EnumChannelDefine.FL1, false)]
         public void Equality_CategoriesDecideInFixedOrder(EnumChannelDefine leftId, EnumChannelDefine rightId, bool expected)
         {
-            // Both sides are width-typed and share a channel name, so only the category order tells.
+            // The sides share a channel name and are width-typed (type A for None), so only the category order decides.
             var left = Signal(leftId, "FL1", leftId == EnumChannelDefine.None ? EnumChannelSignalType.A : EnumChannelSignalType.W);
             var right = Signal(rightId, "FL1", rightId == EnumChannelDefine.None ? EnumChannelSignalType.A : EnumChannelSignalType.W);
 
