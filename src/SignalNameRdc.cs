@@ -226,7 +226,7 @@ namespace TelroVel
         {
             // This relies on FL1 through FL_End being contiguous; both ends count, so ordinal
             // values 3 to 36 qualify.
-            if ((int)ChannelID >= (int)EnumChannelDefine.FL1 && (int)ChannelID <= (int)EnumChannelDefine.FL_End)
+            if (ChannelID >= EnumChannelDefine.FL1 && ChannelID <= EnumChannelDefine.FL_End)
             {
                 return true;
             }
@@ -246,8 +246,7 @@ namespace TelroVel
 
         public static bool operator !=(SignalInfo left, SignalInfo right)
         {
-            var retVal = left.IsEqual(right);
-            return !retVal;
+            return !left.IsEqual(right);
         }
 
         public override int GetHashCode()
