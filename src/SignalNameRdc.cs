@@ -288,17 +288,17 @@ namespace TelroVel
         public void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
         {
 
-            if (string.Equals(m_signalName, "Time", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(m_signalName, SignalNamesConstDefines.TIME_NAME, StringComparison.OrdinalIgnoreCase))
             {
                 ChannelID = EnumChannelDefine.TIME;
             }
 
-            if (string.Equals(m_signalName, "Count", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(m_signalName, SignalNamesConstDefines.COUNT_NAME, StringComparison.OrdinalIgnoreCase))
             {
                 ChannelID = EnumChannelDefine.COUNT;
             }
 
-            if (string.Equals(m_signalName, "Width", StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(m_signalName, SignalNamesConstDefines.WIDTH_NAME, StringComparison.OrdinalIgnoreCase))
             {
                 ChannelID = EnumChannelDefine.WIDTH;
                 ChannelSignalType = EnumChannelSignalType.W;

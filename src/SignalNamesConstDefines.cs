@@ -9,8 +9,8 @@ using System;
 namespace TelroVel
 {
     /// <summary>
-    /// SignalInfo.OnDeserialized matches these same literals, ignoring case, to restore the Time,
-    /// Count and Width channels.
+    /// SignalInfo.OnDeserialized matches these names, ignoring case, to restore the Time, Count and
+    /// Width channels.
     /// </summary>
     public class SignalNamesConstDefines
     {
